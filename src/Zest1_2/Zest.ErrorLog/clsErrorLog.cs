@@ -85,7 +85,7 @@ namespace ErrorLog
         {
             try
             {
-                FileStream ostrm = new FileStream(StatusLogpath, System.IO.FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite);
+                FileStream ostrm = new FileStream(StatusLogpath + "\\Status_" + DateTime.Now.Year + "_" + DateTime.Now.Month + "_" + DateTime.Now.Day + ".txt", System.IO.FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite);
                 StreamWriter writer = new StreamWriter(ostrm);
                 writer.WriteLine("\a Date/Time: " + System.DateTime.Now.ToString());
                 writer.WriteLine(strStatus);

@@ -99,6 +99,7 @@ namespace ErrorLog
 
 		public static void CloseFiles()
 		{
+			objZeusRequestMsgQueue.WaitUntilHandled();
 		}
 	}
 }
