@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Loader;
 using ErrorLog;
 using Xunit;
 
@@ -23,6 +24,7 @@ namespace Zest.ErrorLog.Tests
             Directory.CreateDirectory(strDocuments + "//ZTP");
             CreateProject("Demo", "1");
             CreateProject("Off", "0");
+            Directory.CreateDirectory(strDocuments + "\\Bare\\bin");
             Environment.CurrentDirectory = strDocuments + "\\Demo\\bin";
             strErrorLogs = strDocuments + "//ZTP//" + DateTime.Now.ToString("ddMMMyyyy") + "Logs" + "\\";
             strMessageLogs = strDocuments + "\\Demo\\" + DateTime.Now.ToString("ddMMMyyyy") + "Logs" + "//";
@@ -86,6 +88,22 @@ namespace Zest.ErrorLog.Tests
             string strText = File.ReadAllText(strMessageLogs + "Gate.txt");
             Assert.Contains("Shown", strText);
             Assert.DoesNotContain("Hidden", strText);
+        }
+
+        [Fact]
+        public void MissingProjectSettingsTurnMessageLogsOff()
+        {
+            // A second copy of the library, so its static constructor runs in a project without settings.
+            Type objBareLogs = new AssemblyLoadContext("Bare").LoadFromAssemblyPath(typeof(clsCreateLogs).Assembly.Location).GetType("ErrorLog.clsCreateLogs");
+            Environment.CurrentDirectory = strDocuments + "\\Bare\\bin";
+            objBareLogs.GetMethod("WriteLog").Invoke(null, new object[] { "Bare.txt", "Hidden" });
+            objBareLogs.GetMethod("CloseFiles").Invoke(null, null);
+            clsCreateLogs.SetFolderName();
+            clsCreateLogs.WriteLog("Bare.txt", "Hidden");
+            Environment.CurrentDirectory = strDocuments + "\\Demo\\bin";
+            clsCreateLogs.SetFolderName();
+            clsCreateLogs.CloseFiles();
+            Assert.False(Directory.Exists(strDocuments + "\\Bare\\" + DateTime.Now.ToString("ddMMMyyyy") + "Logs"));
         }
 
         [Fact]

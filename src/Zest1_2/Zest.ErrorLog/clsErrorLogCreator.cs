@@ -33,7 +33,14 @@ namespace ErrorLog
 
 				FP = System.Environment.CurrentDirectory.Replace("\\", "|").Split('|');
 				string ProjectFolder = FP[System.Environment.CurrentDirectory.Replace("\\", "|").Split('|').Length - 2].ToString();
-				xmlDoc = XElement.Load(strTodayDateLogsFolder + "\\" + ProjectFolder + "\\XML\\ProjectSettings.xml");
+				try
+				{
+					xmlDoc = XElement.Load(strTodayDateLogsFolder + "\\" + ProjectFolder + "\\XML\\ProjectSettings.xml");
+				}
+				catch (System.Exception)
+				{
+					xmlDoc = new XElement("ProjectSettings");
+				}
 				strTodayDateLogsFolder = strTodayDateLogsFolder + "\\" + ProjectFolder + "\\" + System.DateTime.Now.ToString("ddMMMyyyy") + "Logs";
 				if (xmlDoc.Element("MessageLog") != null && xmlDoc.Element("MessageLog").Attribute("IsAllowed").Value == "1")
 					IsLogginAllowed = true;
@@ -51,7 +58,15 @@ namespace ErrorLog
 			}
 			string[] FP = System.Environment.CurrentDirectory.Replace("\\", "|").Split('|');
 			string ProjectFolder = FP[System.Environment.CurrentDirectory.Replace("\\", "|").Split('|').Length - 2].ToString();
-			XElement xmlDoc = XElement.Load(strTodayDateLogsFolder + "\\" + ProjectFolder + "\\XML\\ProjectSettings.xml");
+			XElement xmlDoc;
+			try
+			{
+				xmlDoc = XElement.Load(strTodayDateLogsFolder + "\\" + ProjectFolder + "\\XML\\ProjectSettings.xml");
+			}
+			catch (System.Exception)
+			{
+				xmlDoc = new XElement("ProjectSettings");
+			}
 			strTodayDateLogsFolder = strTodayDateLogsFolder + "\\" + ProjectFolder + "\\" + System.DateTime.Now.ToString("ddMMMyyyy") + "Logs";
 			if (xmlDoc.Element("MessageLog") != null && xmlDoc.Element("MessageLog").Attribute("IsAllowed").Value == "1")
 				IsLogginAllowed = true;
