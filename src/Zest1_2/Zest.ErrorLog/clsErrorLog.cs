@@ -31,11 +31,11 @@ namespace ErrorLog
                 {
                     Directory.CreateDirectory(StatusLogpath);
                 }
-                string month = "Controls_" + DateTime.Now.Year + "_" + DateTime.Now.Month + "_" + DateTime.Now.Day;
-                string SStatusLogpath = StatusLogpath + "\\" + month + ".txt";
+                string strFileName = "Controls_" + DateTime.Now.Year + "_" + DateTime.Now.Month + "_" + DateTime.Now.Day;
+                string strLogFilePath = StatusLogpath + "\\" + strFileName + ".txt";
                 FileStream ostrm;
                 StreamWriter writer;
-                ostrm = new FileStream(SStatusLogpath, System.IO.FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite);
+                ostrm = new FileStream(strLogFilePath, System.IO.FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite);
                 writer = new StreamWriter(ostrm);
                 writer.WriteLine("\n \a Class name : " + pstrclass);
                 writer.WriteLine("\a Function Name : " + pstrfunctionname);
@@ -60,11 +60,11 @@ namespace ErrorLog
                 {
                     Directory.CreateDirectory(StatusLogpath);
                 }
-                string month = DateTime.Now.Year + "_" + DateTime.Now.Month + "_" + DateTime.Now.Day;
-                string SStatusLogpath = StatusLogpath + "\\" + month + ".txt";
+                string strFileName = DateTime.Now.Year + "_" + DateTime.Now.Month + "_" + DateTime.Now.Day;
+                string strLogFilePath = StatusLogpath + "\\" + strFileName + ".txt";
                 FileStream ostrm;
                 StreamWriter writer;
-                ostrm = new FileStream(SStatusLogpath, System.IO.FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite);
+                ostrm = new FileStream(strLogFilePath, System.IO.FileMode.Append, System.IO.FileAccess.Write, FileShare.ReadWrite);
                 writer = new StreamWriter(ostrm);
                 writer.WriteLine("\n \a Class name : " + strClass);
                 writer.WriteLine("\a Function Name : " + strfunctionname);
