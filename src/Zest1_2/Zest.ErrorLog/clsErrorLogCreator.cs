@@ -21,7 +21,6 @@ namespace ErrorLog
 					 ZEBUS_QUEUE_TYPE.ZEBUS_QUEUE_SINGLE_THREADED
 					 );
 			objZeusRequestMsgQueue.DataDequeueHandlerDelegateFunction += new ZeusQueue.DataDequeueHandlerDelegate(ZeusRequestMsgQueueHandler);
-			string[] FP;
 			XElement xmlDoc;
 			if(Process.GetCurrentProcess().ProcessName.ToUpper() != "ZEUS.SHELL")
             {
@@ -31,8 +30,8 @@ namespace ErrorLog
 					strTodayDateLogsFolder = System.Environment.GetEnvironmentVariable("HOMEPATH") + @"\My Documents";
 				}
 
-				FP = System.Environment.CurrentDirectory.Replace("\\", "|").Split('|');
-				string ProjectFolder = FP[System.Environment.CurrentDirectory.Replace("\\", "|").Split('|').Length - 2].ToString();
+				string[] strFolders = System.Environment.CurrentDirectory.Replace("\\", "|").Split('|');
+				string ProjectFolder = strFolders[strFolders.Length - 2];
 				try
 				{
 					xmlDoc = XElement.Load(strTodayDateLogsFolder + "\\" + ProjectFolder + "\\XML\\ProjectSettings.xml");
@@ -56,8 +55,8 @@ namespace ErrorLog
 			{
 				strTodayDateLogsFolder = System.Environment.GetEnvironmentVariable("HOMEPATH") + @"\My Documents";
 			}
-			string[] FP = System.Environment.CurrentDirectory.Replace("\\", "|").Split('|');
-			string ProjectFolder = FP[System.Environment.CurrentDirectory.Replace("\\", "|").Split('|').Length - 2].ToString();
+			string[] strFolders = System.Environment.CurrentDirectory.Replace("\\", "|").Split('|');
+			string ProjectFolder = strFolders[strFolders.Length - 2];
 			XElement xmlDoc;
 			try
 			{
