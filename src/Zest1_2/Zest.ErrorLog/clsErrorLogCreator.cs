@@ -81,10 +81,11 @@ namespace ErrorLog
 				{
 					Directory.CreateDirectory(strTodayDateLogsFolder);
 				}
-				string SPLogfilepath = strTodayDateLogsFolder + "//" + ((object[])objParams)[0].ToString();
-				if (((object[])objParams)[1] != null)
+				object[] objMsg = (object[])objParams;
+				string strLogFilePath = strTodayDateLogsFolder + "//" + objMsg[0].ToString();
+				if (objMsg[1] != null)
                 {
-					System.IO.File.AppendAllText(SPLogfilepath, "\n" + DateTime.Now.ToString() + ((object[])objParams)[1].ToString());
+					System.IO.File.AppendAllText(strLogFilePath, "\n" + DateTime.Now.ToString() + objMsg[1].ToString());
 				}
 			}
 			catch (System.Exception e)
